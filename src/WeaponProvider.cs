@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+public class WeaponProvider : MonoBehaviour {
+
+    public Weapon[] weapons;
+    public static WeaponProvider _instance;
+
+    public Weapon GetWeapon(Vector3 position)
+    {
+        // Random.value can return 1, which would index one past the end; an empty weapons array
+        // always throws.
+        Weapon weapon = Instantiate(weapons[Mathf.FloorToInt(UnityEngine.Random.value*weapons.Length)].gameObject, position, Quaternion.identity).GetComponent<Weapon>();
+        return weapon;
+    }
+
+    public static WeaponProvider Instance
+    {
+        get
+        {
+            // Lazily instantiates the "Weapon Provider" prefab from Resources on first access; the
+            // prefab must carry a WeaponProvider component.
+            if (_instance == null)
+            {
+                _instance = Instantiate<GameObject>(Resources.Load<GameObject>("Weapon Provider")).GetComponent<WeaponProvider>();
+            }
+            return _instance;
+        }
+    }
+}
