@@ -261,8 +261,9 @@ public class Dungeon : MonoBehaviour {
             var hallwayList = new List<Hallway>();
             foreach (DungeonRoomController controller in controllers) {
                 foreach (DungeonRoomController connection in controller.Neighbors) {
-                    var entrance = controller.FindClosestExitTo(connection.Midpoint);
-                    var exit = connection.FindClosestExitTo(controller.Midpoint);
+                    // Midpoint holds (x, z); as a Vector2 it would become (x, y, 0).
+                    var entrance = controller.FindClosestExitTo(new Vector3(connection.Midpoint.x, 0, connection.Midpoint.y));
+                    var exit = connection.FindClosestExitTo(new Vector3(controller.Midpoint.x, 0, controller.Midpoint.y));
                     var path = ABPath.Construct(entrance, exit);
                     AstarPath.StartPath(path);
                     yield return path.WaitForPath();

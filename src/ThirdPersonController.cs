@@ -89,6 +89,8 @@ public class ThirdPersonController : MonoBehaviour {
 	}
 	
 	void FixedUpdate () {
+        // A frozen player (level generation, the portal's grab) neither falls nor moves.
+        if (PlayerStatsManager.Frozen) return;
         Velocity += Physics.gravity * Time.fixedDeltaTime;
 		if (controller.isGrounded && Velocity.y < 0) {
             // Pins fall speed at -3.5 while grounded, so it stops accumulating but still presses
@@ -108,6 +110,7 @@ public class ThirdPersonController : MonoBehaviour {
     /// FixedUpdate.
     /// </summary>
     void Update() {
+        if (PlayerStatsManager.Frozen) return;
         MoveXZ();
         Jump();
         NotifyExtenders(ExtensionEvent.AFTER_UPDATE);

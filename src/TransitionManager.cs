@@ -30,6 +30,7 @@ public class TransitionManager: MonoBehaviour {
         SoundtrackManager.Smear();
         text.dontSlogan = !showSlogan;
         animator.SetTrigger("Show");
+        text.RunSlogan();
         yield return new WaitForSeconds(1);
         SceneManager.LoadSceneAsync(scene);
         // Reset so the next transition shows a slogan unless told otherwise.
