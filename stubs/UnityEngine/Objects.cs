@@ -20,7 +20,7 @@ namespace UnityEngine {
 
     public class Object {
         [NonSerialized] internal bool destroyed;
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
@@ -170,6 +170,7 @@ namespace UnityEngine {
         static int created;
         internal readonly int id = ++created;
         public GameObject gameObject => owner;
+        public override string name { get => owner.name; set => owner.name = value; }
         public Transform transform => owner.transform;
         public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DungeonTests {
+    [Fact]
+    public void GeneratesJoinedRoomsWithDoorsOnUsedExitsAndThePlayerOnTheSpawn() {
+        Level.Start(1);
+        var map = Level.Dungeon.map[0];
+        var rooms = Object.FindObjectsOfType<DungeonRoomController>();
+        Assert.Equal(6, rooms.Length);
+        foreach (var a in rooms)
+            foreach (var b in rooms.Where(b => b != a))
+                Assert.False(a.collider.bounds.Intersects(b.collider.bounds));
+
+        // Every room is reached from the start room over floor, door and spawn tiles.
+        int Tile(Vector3 p, int axis) => Mathf.RoundToInt(p[axis] / map.TileSize);
+        var start = Level.Player.transform.position;
+        var seen = new HashSet<(int, int)> { (Tile(start, 0), Tile(start, 2)) };
+        var queue = new Queue<(int, int)>(seen);
+        while (queue.Count > 0) {
+            var (x, y) = queue.Dequeue();
+            foreach (var next in new[] { (x + 1, y), (x - 1, y), (x, y + 1), (x, y - 1) }) {
+                var tile = map.GetTile(next.Item1, next.Item2);
+                if (tile != null && tile != Level.Dungeon.hallwayTheme.WallTile && seen.Add(next)) queue.Enqueue(next);
+            }
+        }
+        foreach (var room in rooms) Assert.Contains((Tile(room.collider.bounds.center, 0), Tile(room.collider.bounds.center, 2)), seen);
+
+        // A door stands on each exit a hallway uses, a wall on every other exit.
+        var doors = Object.FindObjectsOfType<Door>();
+        Assert.Equal(2 * (rooms.Length - 1), doors.Length);
+        foreach (var door in doors) {
+            Assert.IsType<DungeonDoorTile>(map.GetTile(Tile(door.transform.position, 0), Tile(door.transform.position, 2)));
+            Assert.False(door.blocker.enabled);
+            Assert.Contains(door.controller.doors, d => d == door);
+        }
+        Assert.Equal(4 * rooms.Length - doors.Length, rooms.Sum(r => r.AvailableExits.Count));
+        foreach (var exit in rooms.SelectMany(r => r.AvailableExits)) Assert.Same(Level.Dungeon.hallwayTheme.WallTile, map.GetTile(exit.x, exit.y));
+
+        var startRoom = Level.Room("Start Room");
+        Assert.True(startRoom.collider.bounds.Contains(start + Vector3.up));
+        Assert.True(Level.Player.GetComponent<CharacterController>().isGrounded);
+        Assert.False(PlayerStatsManager.Frozen);
+        Assert.True(SoundtrackManager.Instance.soundtrackSource.isPlaying);
+        Assert.True(TransitionManager.Instance.animator.GetBool("Hide"));
+    }
+
+    [Fact]
+    public void AnotherSeedGivesAnotherLayout() {
+        Level.Start(1);
+        var first = Object.FindObjectsOfType<DungeonRoomController>().Select(r => r.Midpoint).ToList();
+        Level.Start(2);
+        var second = Object.FindObjectsOfType<DungeonRoomController>().Select(r => r.Midpoint).ToList();
+        Assert.NotEqual(first, second);
+    }
+}

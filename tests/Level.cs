@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Starts the game as the start does and drives it frame by frame.
+/// </summary>
+static class Level {
+    public static GameObject Player => GameObject.FindGameObjectWithTag("Player");
+    public static Dungeon Dungeon => UnityEngine.Object.FindObjectOfType<Dungeon>();
+
+    /// <summary>
+    /// A fresh engine and a generated "Forest" level, the player standing in the start room.
+    /// </summary>
+    public static void Start(int seed = 1) {
+        Engine.Reset();
+        Program.Start(seed);
+        Engine.Step();
+        Until(() => !PlayerStatsManager.Frozen, 1000);
+        Engine.Step(30);
+    }
+
+    public static void Until(Func<bool> condition, int frames = 600) {
+        for (int i = 0; i < frames && !condition(); i++) Engine.Step();
+        Assert.True(condition(), "not reached in " + frames + " frames");
+    }
+
+    public static DungeonRoomController Room(string name) =>
+        UnityEngine.Object.FindObjectsOfType<DungeonRoomController>().First(c => c.room.name == name);
+
+    /// <summary>
+    /// An enemy from the level's own rooms, spawned as the room spawns it.
+    /// </summary>
+    public static T Spawn<T>(Vector3 position, DungeonRoomController room) where T : Enemy {
+        var prefab = Dungeon.optionalRooms.SelectMany(r => r.enemies).OfType<T>().First();
+        var enemy = UnityEngine.Object.Instantiate(prefab.gameObject, position, Quaternion.identity).GetComponent<T>();
+        enemy.room = room;
+        room.activeEnemies++;
+        return enemy;
+    }
+}
