@@ -63,9 +63,9 @@ public abstract class EnemyAI: MonoBehaviour {
             Debug.LogError("error path.");
         }
 
-        // Only the first waypoint is used, so each call moves one step. The path must hold at
-        // least one point.
-        var pos = path.vectorPath[0];
+        // Only one waypoint is used, so each call moves one step: the first one past the node it
+        // stands on. The path must hold at least one point.
+        var pos = path.vectorPath[Mathf.Min(1, path.vectorPath.Count - 1)];
         while((pos - transform.position).sqrMagnitude > 0.2f * 0.2f) {
             enemy.MoveTowards(pos);
 

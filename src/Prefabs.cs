@@ -345,6 +345,7 @@ public static class Prefabs {
         go.AddComponent<AudioSource>();
         Make("Body", go.transform, Vector3.up).AddComponent<Renderer>();
         var enemy = go.AddComponent<T>();
+        enemy.MaxSpeed = 6;
         enemy.DeathsoundProvider = Sounds(go, name + " death");
         enemy.BlocksoundProvider = Sounds(go, name + " block");
         return enemy;

@@ -26,6 +26,28 @@ static class Level {
         Assert.True(condition(), "not reached in " + frames + " frames");
     }
 
+    public static CharacterActionController Actions => Player.GetComponent<CharacterActionController>();
+
+    /// <summary>
+    /// Walks the player through one of the room's doors: onto the door, then past it into the room.
+    /// </summary>
+    public static void Enter(DungeonRoomController room) {
+        var door = room.doors[0].transform.position;
+        var inward = room.collider.bounds.center - door;
+        inward.y = 0;
+        Player.transform.position = door;
+        Engine.Step(3);
+        Player.transform.position = door + inward.normalized * 3;
+        Engine.Step(3);
+    }
+
+    public static void Press(string button) {
+        Engine.SetButton(button, true);
+        Engine.Step();
+        Engine.SetButton(button, false);
+        Engine.Step();
+    }
+
     public static DungeonRoomController Room(string name) =>
         UnityEngine.Object.FindObjectsOfType<DungeonRoomController>().First(c => c.room.name == name);
 

@@ -1,0 +1,49 @@
+using UnityEngine;
+using Xunit;
+
+public class BruserTests {
+    static Bruser Spawn(float distance) {
+        var bruser = Level.Spawn<Bruser>(Level.Player.transform.position + new Vector3(distance, 0, 0), Level.Room("Start Room"));
+        Engine.Step(2);
+        bruser.AI.StopAllCoroutines();
+        return bruser;
+    }
+
+    [Fact]
+    public void WalksToASeenPlayer() {
+        Level.Start(3);
+        var bruser = Level.Spawn<Bruser>(Level.Player.transform.position + new Vector3(6, 0, 0), Level.Room("Start Room"));
+        Level.Until(() => Vector3.Distance(bruser.transform.position, Level.Player.transform.position) < 3, 300);
+    }
+
+    [Fact]
+    public void ItsLaserIsHarmlessForASecondThenHurts() {
+        Level.Start(3);
+        var bruser = Spawn(6);
+        bruser.StartCoroutine(bruser.DoLaser());
+        var laser = Object.FindObjectOfType<Laser>();
+        Engine.Step(50);
+        Assert.Equal(6, PlayerStatsManager.Health);
+        Engine.Step(20);
+        Assert.Equal(5, PlayerStatsManager.Health);
+        Assert.Equal(0.3f, laser.lineRenderer.startWidth);
+        Engine.Step(100);
+        Assert.True(laser == null);
+        Assert.False(bruser.attacking);
+    }
+
+    [Fact]
+    public void ItsSmashShakesTheCameraAndHurtsOnlyWithinThreeUnits() {
+        Level.Start(3);
+        var bruser = Spawn(4.5f);
+        bruser.StartCoroutine(bruser.DoSmash());
+        Engine.Step(120);
+        Assert.Equal(6, PlayerStatsManager.Health);
+        Assert.Contains(bruser.smashSound, SoundtrackManager.Instance.soundeffectSource.oneShots);
+
+        bruser.transform.position = Level.Player.transform.position + new Vector3(2, 0, 0);
+        bruser.StartCoroutine(bruser.DoSmash());
+        Level.Until(() => PlayerStatsManager.Health == 5, 120);
+        Assert.True(CameraFX.Instance.twist > 20);
+    }
+}

@@ -1,0 +1,80 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests {
+    static string[] Cans() => Object.FindObjectOfType<HealthBar>().cans.Where(c => c != null).Select(c => c.name).ToArray();
+
+    [Fact]
+    public void AHitCostsOneHealthThenASecondOfFlickerAndZeroHealthEndsTheGame() {
+        Level.Start(3);
+        var flicker = Level.Player.GetComponent<FlickerController>();
+        Assert.Equal(new[] { "Full Can", "Full Can", "Full Can" }, Cans());
+        Level.Actions.TakeDamage(Vector3.zero);
+        Level.Actions.TakeDamage(Vector3.zero);
+        Assert.Equal(5, PlayerStatsManager.Health);
+        Assert.True(flicker.enable);
+        Engine.Step(2);
+        Assert.Equal(new[] { "Full Can", "Full Can", "Half Can" }, Cans());
+        Engine.Step(60);
+        Assert.False(flicker.enable);
+        Level.Actions.TakeDamage(Vector3.zero);
+        Engine.Step(2);
+        Assert.Equal(new[] { "Full Can", "Full Can", "Empty Can" }, Cans());
+
+        for (int i = 0; i < 4; i++) {
+            Engine.Step(61);
+            Level.Actions.TakeDamage(Vector3.zero);
+        }
+        Engine.Step();
+        Assert.Equal(0, PlayerStatsManager.Health);
+        Assert.Empty(Cans());
+        Assert.True(EndGameManager.Instance.gameEnded);
+        Assert.True(Widescreen.Instance.engaged);
+        Assert.Equal(Color.red, Camera.main.backgroundColor);
+        Level.Until(() => FreakFX.Instance.text.text == "NOTHING", 60);
+        Level.Until(() => Time.timeScale < 0.02f, 60);
+        Level.Until(() => Engine.SceneName == "titles", 600);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(Widescreen.Instance.engaged);
+        Assert.Equal(6, PlayerStatsManager.Health);
+        Assert.Null(Level.Player);
+    }
+
+    [Fact]
+    public void TheAttackHurtsAndKnocksBackTargetableEnemiesInReachOnly() {
+        Level.Start(3);
+        var player = Level.Player.transform;
+        var room = Level.Room("Start Room");
+        var front = Level.Spawn<Bastard>(player.position + new Vector3(1.5f, 0, 0), room);
+        var behind = Level.Spawn<Bastard>(player.position + new Vector3(-1.5f, 0, 0), room);
+        Engine.Step(2);
+        front.AI.StopAllCoroutines();
+        behind.AI.StopAllCoroutines();
+        player.rotation = Quaternion.LookRotation(Vector3.right);
+        var before = front.transform.position;
+        Level.Press("Attack");
+        Assert.Equal(2, front.health);
+        Assert.Equal(3, behind.health);
+        Engine.Step(10);
+        Assert.True(front.transform.position.x > before.x + 0.3f);
+    }
+
+    [Fact]
+    public void ABlockedBlowStaggersThePlayerForHalfASecond() {
+        Level.Start(3);
+        var player = Level.Player.transform;
+        var bastard = Level.Spawn<Bastard>(player.position + new Vector3(1.5f, 0, 0), Level.Room("Start Room"));
+        Engine.Step(2);
+        bastard.AI.StopAllCoroutines();
+        player.rotation = Quaternion.LookRotation(Vector3.right);
+        bastard.blocking = true;
+        Level.Press("Attack");
+        bastard.blocking = false;
+        Level.Press("Attack");
+        Assert.Equal(3, bastard.health);
+        Engine.Step(30);
+        Level.Press("Attack");
+        Assert.Equal(2, bastard.health);
+    }
+}
