@@ -6,8 +6,7 @@ public class BastardTests {
     public void IdlesThenStepsTowardsASeenPlayerAndLungesAtIt() {
         Level.Start(3);
         var player = Level.Player.transform;
-        var bastard = Level.Spawn<Bastard>(player.position + new Vector3(6, 0, 0), Level.Room("Start Room"));
-        Engine.Step(2);
+        var bastard = Level.Spawn<Bastard>(new Vector3(6, 0, 0));
         Assert.Same(bastard.idleloop, bastard.source.clip);
         Assert.True(bastard.source.loop && bastard.source.isPlaying);
 

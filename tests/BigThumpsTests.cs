@@ -2,16 +2,10 @@ using UnityEngine;
 using Xunit;
 
 public class BigThumpsTests {
-    static BigThumps Spawn(float distance) {
-        var thumps = Level.Spawn<BigThumps>(Level.Player.transform.position + new Vector3(distance, 0, 0), Level.Room("Start Room"));
-        Engine.Step(2);
-        return thumps;
-    }
-
     [Fact]
     public void SpawnsArmedThenChasesBlocksAndAttacksUpClose() {
         Level.Start(3);
-        var thumps = Spawn(6);
+        var thumps = Level.Spawn<BigThumps>(new Vector3(6, 0, 0));
         Assert.Same(thumps.hand, thumps.weapon.heldBy);
         Engine.Step();
         Assert.Equal(thumps.hand.position, thumps.weapon.transform.position);
@@ -27,7 +21,7 @@ public class BigThumpsTests {
     [Fact]
     public void ThrowsItsWeaponOnceAndItHurtsThePlayerItHits() {
         Level.Start(3);
-        var thumps = Spawn(6);
+        var thumps = Level.Spawn<BigThumps>(new Vector3(6, 0, 0));
         thumps.AI.StopAllCoroutines();
         var weapon = thumps.weapon;
         thumps.actions.StartCoroutine(thumps.actions.Throw());
@@ -41,7 +35,7 @@ public class BigThumpsTests {
     [Fact]
     public void DiesThroughItsDeathControllerAndDropsItsWeapon() {
         Level.Start(3);
-        var thumps = Spawn(8);
+        var thumps = Level.Spawn<BigThumps>(new Vector3(8, 0, 0));
         thumps.AI.StopAllCoroutines();
         var weapon = thumps.weapon;
         thumps.Damage(10);

@@ -2,24 +2,18 @@ using UnityEngine;
 using Xunit;
 
 public class BruserTests {
-    static Bruser Spawn(float distance) {
-        var bruser = Level.Spawn<Bruser>(Level.Player.transform.position + new Vector3(distance, 0, 0), Level.Room("Start Room"));
-        Engine.Step(2);
-        bruser.AI.StopAllCoroutines();
-        return bruser;
-    }
-
     [Fact]
     public void WalksToASeenPlayer() {
         Level.Start(3);
-        var bruser = Level.Spawn<Bruser>(Level.Player.transform.position + new Vector3(6, 0, 0), Level.Room("Start Room"));
+        var bruser = Level.Spawn<Bruser>(new Vector3(6, 0, 0));
         Level.Until(() => Vector3.Distance(bruser.transform.position, Level.Player.transform.position) < 3, 300);
     }
 
     [Fact]
     public void ItsLaserIsHarmlessForASecondThenHurts() {
         Level.Start(3);
-        var bruser = Spawn(6);
+        var bruser = Level.Spawn<Bruser>(new Vector3(6, 0, 0));
+        bruser.AI.StopAllCoroutines();
         bruser.StartCoroutine(bruser.DoLaser());
         var laser = Object.FindObjectOfType<Laser>();
         Engine.Step(50);
@@ -35,7 +29,8 @@ public class BruserTests {
     [Fact]
     public void ItsSmashShakesTheCameraAndHurtsOnlyWithinThreeUnits() {
         Level.Start(3);
-        var bruser = Spawn(4.5f);
+        var bruser = Level.Spawn<Bruser>(new Vector3(4.5f, 0, 0));
+        bruser.AI.StopAllCoroutines();
         bruser.StartCoroutine(bruser.DoSmash());
         Engine.Step(120);
         Assert.Equal(6, PlayerStatsManager.Health);

@@ -39,6 +39,14 @@ public class DungeonTests {
         Assert.Equal(4 * rooms.Length - doors.Length, rooms.Sum(r => r.AvailableExits.Count));
         foreach (var exit in rooms.SelectMany(r => r.AvailableExits)) Assert.Same(Level.Dungeon.hallwayTheme.WallTile, map.GetTile(exit.x, exit.y));
 
+        // Each hallway leaves a room by the exit nearest the room it joins.
+        foreach (var a in rooms)
+            foreach (var (from, to) in a.Neighbors.SelectMany(b => new[] { (a, b), (b, a) })) {
+                var towards = new Vector3(to.Midpoint.x, 0, to.Midpoint.y);
+                var nearest = from.Exits.Concat(from.AvailableExits).OrderBy(e => Vector3.Distance(new Vector3(e.x, 0, e.y) * 2, towards)).First();
+                Assert.Contains(nearest, from.Exits);
+            }
+
         var startRoom = Level.Room("Start Room");
         Assert.True(startRoom.collider.bounds.Contains(start + Vector3.up));
         Assert.True(Level.Player.GetComponent<CharacterController>().isGrounded);
@@ -54,5 +62,22 @@ public class DungeonTests {
         Level.Start(2);
         var second = Object.FindObjectsOfType<DungeonRoomController>().Select(r => r.Midpoint).ToList();
         Assert.NotEqual(first, second);
+    }
+
+    [Fact]
+    public void ResizingARoomKeepsTheTilesThatStillFit() {
+        var room = new GameObject("Room").AddComponent<DungeonRoom>();
+        var layer = new Tilemap(10, 10, 0, 0);
+        room.layers.Add(layer);
+        var tile = new Tile();
+        layer.PutTile(tile, 2, 3, false);
+        layer.PutTile(tile, 8, 8, false);
+        layer.PutTile(tile, 10, 0, false);
+        room.SizeX = 4;
+        room.SizeY = 5;
+        Assert.Same(tile, layer.GetTile(2, 3));
+        Assert.Null(layer.GetTile(8, 8));
+        Assert.Equal(new[] { 2, 3 }, layer.RoundToNearestTile(new Vector3(4.9f, 0, 5.2f), true));
+        Assert.Equal(new[] { 2, 3 }, new Tilemap(5, 5, -10, -20).RoundToNearestTile(new Vector3(-6, 0, -14), false));
     }
 }

@@ -3,17 +3,11 @@ using UnityEngine;
 using Xunit;
 
 public class EnemyTests {
-    static Bastard Spawn(Vector3 offset) {
-        var bastard = Level.Spawn<Bastard>(Level.Player.transform.position + offset, Level.Room("Start Room"));
-        Engine.Step();
-        return bastard;
-    }
-
     [Fact]
     public void DamageKillsOnlyBelowZeroAndOnlyTheRoomsLastEnemyMayDropACoin() {
         Level.Start(3);
-        var first = Spawn(new Vector3(4, 0, 0));
-        var last = Spawn(new Vector3(-4, 0, 0));
+        var first = Level.Spawn<Bastard>(new Vector3(4, 0, 0));
+        var last = Level.Spawn<Bastard>(new Vector3(-4, 0, 0));
         for (int i = 0; i < 3; i++) Assert.True(first.Damage(1));
         Assert.False(first.dead);
         Assert.Contains(first.hitSounds.clips[0], first.source.oneShots);
@@ -37,7 +31,7 @@ public class EnemyTests {
     [Fact]
     public void ABlockingEnemyTakesNoDamageAndThrowsSparks() {
         Level.Start(3);
-        var bastard = Spawn(new Vector3(4, 0, 0));
+        var bastard = Level.Spawn<Bastard>(new Vector3(4, 0, 0));
         bastard.blocking = true;
         Assert.False(bastard.Damage(1));
         Assert.Equal(3, bastard.health);
@@ -49,7 +43,7 @@ public class EnemyTests {
     [Fact]
     public void KnockbackPushesAndOnlyWallsBlockSight() {
         Level.Start(3);
-        var bastard = Spawn(new Vector3(3, 0, 0));
+        var bastard = Level.Spawn<Bastard>(new Vector3(3, 0, 0));
         var ai = bastard.AI;
         ai.StopAllCoroutines();
         var before = bastard.transform.position;
@@ -58,7 +52,7 @@ public class EnemyTests {
         Assert.True(bastard.transform.position.x - before.x > 0.3f);
 
         Assert.True(bastard.CanSeePlayer());
-        Spawn(new Vector3(1.5f, 0, 0));
+        Level.Spawn<Bastard>(new Vector3(1.5f, 0, 0));
         Assert.True(bastard.CanSeePlayer());
         var wall = Object.FindObjectsOfType<BoxCollider>().First(c => c.name == "Wall" && Vector3.Distance(c.transform.position, Level.Player.transform.position) < 10).transform.position;
         bastard.transform.position = Level.Player.transform.position + (wall - Level.Player.transform.position) * 1.5f;

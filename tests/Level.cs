@@ -52,13 +52,15 @@ static class Level {
         UnityEngine.Object.FindObjectsOfType<DungeonRoomController>().First(c => c.room.name == name);
 
     /// <summary>
-    /// An enemy from the level's own rooms, spawned as the room spawns it.
+    /// An enemy from the level's own rooms, spawned as a room spawns it, beside the player in the
+    /// start room; two frames later its Start and spawn sequence have run.
     /// </summary>
-    public static T Spawn<T>(Vector3 position, DungeonRoomController room) where T : Enemy {
+    public static T Spawn<T>(Vector3 offset) where T : Enemy {
         var prefab = Dungeon.optionalRooms.SelectMany(r => r.enemies).OfType<T>().First();
-        var enemy = UnityEngine.Object.Instantiate(prefab.gameObject, position, Quaternion.identity).GetComponent<T>();
-        enemy.room = room;
-        room.activeEnemies++;
+        var enemy = UnityEngine.Object.Instantiate(prefab.gameObject, Player.transform.position + offset, Quaternion.identity).GetComponent<T>();
+        enemy.room = Room("Start Room");
+        enemy.room.activeEnemies++;
+        Engine.Step(2);
         return enemy;
     }
 }

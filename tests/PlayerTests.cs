@@ -45,10 +45,8 @@ public class PlayerTests {
     public void TheAttackHurtsAndKnocksBackTargetableEnemiesInReachOnly() {
         Level.Start(3);
         var player = Level.Player.transform;
-        var room = Level.Room("Start Room");
-        var front = Level.Spawn<Bastard>(player.position + new Vector3(1.5f, 0, 0), room);
-        var behind = Level.Spawn<Bastard>(player.position + new Vector3(-1.5f, 0, 0), room);
-        Engine.Step(2);
+        var front = Level.Spawn<Bastard>(new Vector3(1.5f, 0, 0));
+        var behind = Level.Spawn<Bastard>(new Vector3(-1.5f, 0, 0));
         front.AI.StopAllCoroutines();
         behind.AI.StopAllCoroutines();
         player.rotation = Quaternion.LookRotation(Vector3.right);
@@ -64,8 +62,7 @@ public class PlayerTests {
     public void ABlockedBlowStaggersThePlayerForHalfASecond() {
         Level.Start(3);
         var player = Level.Player.transform;
-        var bastard = Level.Spawn<Bastard>(player.position + new Vector3(1.5f, 0, 0), Level.Room("Start Room"));
-        Engine.Step(2);
+        var bastard = Level.Spawn<Bastard>(new Vector3(1.5f, 0, 0));
         bastard.AI.StopAllCoroutines();
         player.rotation = Quaternion.LookRotation(Vector3.right);
         bastard.blocking = true;
