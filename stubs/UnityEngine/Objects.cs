@@ -202,32 +202,32 @@ namespace UnityEngine {
     public class Transform : Component {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
-        Vector3 position0, scale0 = Vector3.one, worldPosition, worldScale;
-        Quaternion rotation0 = Quaternion.identity, worldRotation;
+        Vector3 ownPosition, ownScale = Vector3.one, worldPosition, worldScale;
+        Quaternion ownRotation = Quaternion.identity, worldRotation;
         bool worldKnown;
         /// Grows whenever the world values may have changed.
         internal int version;
 
-        public Vector3 localPosition { get => position0; set { position0 = value; Moved(); } }
-        public Quaternion localRotation { get => rotation0; set { rotation0 = value; Moved(); } }
-        public Vector3 localScale { get => scale0; set { scale0 = value; Moved(); } }
+        public Vector3 localPosition { get => ownPosition; set { ownPosition = value; Invalidate(); } }
+        public Quaternion localRotation { get => ownRotation; set { ownRotation = value; Invalidate(); } }
+        public Vector3 localScale { get => ownScale; set { ownScale = value; Invalidate(); } }
 
         /// World values are worked out once after a change here or above.
-        void Moved() {
+        void Invalidate() {
             if (!worldKnown) return;
             worldKnown = false;
             version++;
-            foreach (var child in children) child.Moved();
+            foreach (var child in children) child.Invalidate();
         }
 
-        void Know() {
+        void WorkOutWorld() {
             if (worldKnown) return;
-            if (parentTransform is null) { worldPosition = position0; worldRotation = rotation0; worldScale = scale0; }
+            if (parentTransform is null) { worldPosition = ownPosition; worldRotation = ownRotation; worldScale = ownScale; }
             else {
-                parentTransform.Know();
-                worldRotation = parentTransform.worldRotation * rotation0;
-                worldScale = Vector3.Scale(parentTransform.worldScale, scale0);
-                worldPosition = parentTransform.worldPosition + parentTransform.worldRotation * Vector3.Scale(parentTransform.worldScale, position0);
+                parentTransform.WorkOutWorld();
+                worldRotation = parentTransform.worldRotation * ownRotation;
+                worldScale = Vector3.Scale(parentTransform.worldScale, ownScale);
+                worldPosition = parentTransform.worldPosition + parentTransform.worldRotation * Vector3.Scale(parentTransform.worldScale, ownPosition);
             }
             worldKnown = true;
         }
@@ -245,19 +245,19 @@ namespace UnityEngine {
             parentTransform = p;
             p?.children.Add(this);
             worldKnown = true;
-            Moved();
+            Invalidate();
             if (worldPositionStays) { position = pos; rotation = rot; }
         }
 
-        public Vector3 lossyScale { get { Know(); return worldScale; } }
+        public Vector3 lossyScale { get { WorkOutWorld(); return worldScale; } }
 
         public Vector3 position {
-            get { Know(); return worldPosition; }
+            get { WorkOutWorld(); return worldPosition; }
             set => localPosition = parentTransform is null ? value : parentTransform.InverseTransformPoint(value);
         }
 
         public Quaternion rotation {
-            get { Know(); return worldRotation; }
+            get { WorkOutWorld(); return worldRotation; }
             set => localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
