@@ -3,10 +3,16 @@ using Xunit;
 
 public class BruserTests {
     [Fact]
-    public void WalksToASeenPlayer() {
+    public void WalksToASeenPlayerAndWandersWhenItLosesSight() {
         Level.Start(3);
         var bruser = Level.Spawn<Bruser>(new Vector3(6, 0, 0));
         Level.Until(() => Vector3.Distance(bruser.transform.position, Level.Player.transform.position) < 3, 300);
+        Level.Player.transform.position = Object.FindObjectOfType<VendingMachine>().transform.position + new Vector3(3, 0, 0);
+        Engine.Step(200);
+        Assert.False(bruser.CanSeePlayer());
+        var at = bruser.transform.position;
+        Engine.Step(120);
+        Assert.True(Vector3.Distance(at, bruser.transform.position) > 1);
     }
 
     [Fact]
