@@ -53,7 +53,6 @@ namespace UnityEngine {
         public float startWidth, endWidth;
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class ParticleSystem : Component {
