@@ -69,6 +69,9 @@ public static class Prefabs {
         root = new GameObject("Prefabs").transform;
         root.gameObject.SetActive(false);
         Object.DontDestroyOnLoad(root.gameObject);
+        // The project's physics settings: queries miss triggers, lunging enemies pass through characters.
+        Physics.queriesHitTriggers = false;
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("IgnoreCharacters"), characters);
 
         Shlarm("LuckyShlarms");
         Shlarm("Sparks");
@@ -200,9 +203,10 @@ public static class Prefabs {
         footsteps.source = player.AddComponent<AudioSource>();
         footsteps.provider = Sounds(player, "Footstep");
 
-        mainCamera = Make("Main Camera");
-        mainCamera.tag = "MainCamera";
-        mainCamera.AddComponent<Camera>();
+        mainCamera = Make("Camera Rig");
+        var lens = Make("Lens", mainCamera.transform);
+        lens.tag = "MainCamera";
+        lens.AddComponent<Camera>();
         var follow = mainCamera.AddComponent<ThirdPersonCamera>();
         follow.viewingAngleDrag = new Vector2(0.1f, 0.1f);
         follow.viewingAngleAcceleration = new Vector2(2, 0.2f);

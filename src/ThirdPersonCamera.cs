@@ -63,13 +63,14 @@ public class ThirdPersonCamera : MonoBehaviour {
 		// player.
 		Vector3 angle = Quaternion.Euler(0, viewingAngle.x, 0f) * Vector3.forward;
 		transform.position = player.position + angle * FollowDistance;
-        camera = GetComponent<Camera>();
+        // The Camera sits on this object or a child, which camera effects may move locally.
+        camera = GetComponentInChildren<Camera>();
         // ResetZoom eases back to this field of view, taken at Start.
         pristineZoom = camera.fieldOfView;
 	}
 
     /// <summary>
-    /// Must share the camera's GameObject. It registers in Start, so it misses focus events raised
+    /// Must share the ThirdPersonCamera's GameObject. It registers in Start, so it misses focus events raised
     /// before then.
     /// </summary>
     public class Extension : MonoBehaviour {

@@ -16,4 +16,16 @@ public class BastardTests {
         Level.Until(() => animator.state == "attack", 90);
         Level.Until(() => PlayerStatsManager.Health == 5, 30);
     }
+
+    [Fact]
+    public void ItsLungePassesThroughThePlayer() {
+        Level.Start(3);
+        var player = Level.Player.transform;
+        var bastard = Level.Spawn<Bastard>(new Vector3(3, 0, 0));
+        bastard.AI.StopAllCoroutines();
+        bastard.StartCoroutine(bastard.GetComponent<BastardActionController>().HurlSelfAtPlayer());
+        Engine.Step(90);
+        Assert.True(bastard.transform.position.x < player.position.x - 1);
+        Assert.Equal(LayerMask.NameToLayer("Characters"), bastard.gameObject.layer);
+    }
 }

@@ -24,11 +24,11 @@ public class CameraTests {
         player.position = machine.position + new Vector3(3, 0, 0);
         Engine.Step(60);
         Assert.True(Widescreen.Instance.engaged);
-        Assert.InRange(camera.GetComponent<Camera>().fieldOfView, 45, 46);
+        Assert.InRange(Camera.main.fieldOfView, 45, 46);
         player.position = machine.position + new Vector3(6, 0, 0);
         Engine.Step(60);
         Assert.False(Widescreen.Instance.engaged);
-        Assert.InRange(camera.GetComponent<Camera>().fieldOfView, 59, 60);
+        Assert.InRange(Camera.main.fieldOfView, 59, 60);
 
         var portal = Object.FindObjectOfType<Portal>().transform;
         player.position = portal.position + new Vector3(2, 0, 0);
@@ -42,8 +42,16 @@ public class CameraTests {
         CameraFX.Shake(1);
         CameraFX.Twist(10);
         Engine.Step();
-        Assert.True(Camera.main.transform.localPosition.magnitude <= 0.8f);
-        Assert.Equal(9.5f, Camera.main.transform.localRotation.eulerAngles.z, 2);
+        var lens = Camera.main.transform;
+        Assert.InRange(lens.localPosition.magnitude, 0.001f, 0.8f);
+        Assert.Equal(9.5f, lens.localRotation.eulerAngles.z, 2);
+        // The rig that holds the lens still follows the player and looks at them.
+        Engine.Step(60);
+        var rig = ThirdPersonCamera.Current.transform;
+        var player = Level.Player.transform.position;
+        Assert.Same(rig, lens.parent);
+        Assert.InRange(Vector3.Distance(rig.position, player), 3, 12);
+        Assert.True(Vector3.Dot(rig.forward, (player - rig.position).normalized) > 0.9f);
         Engine.Step(40);
         Assert.True(CameraFX.Instance.shakeAmount < 0.01f);
         Assert.True(CameraFX.Instance.twist < 2);

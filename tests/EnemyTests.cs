@@ -51,11 +51,26 @@ public class EnemyTests {
         Engine.Step(10);
         Assert.True(bastard.transform.position.x - before.x > 0.3f);
 
+        // Neither a character, the weapon in its hand nor a coin on the floor blocks sight.
         Assert.True(bastard.CanSeePlayer());
-        Level.Spawn<Bastard>(new Vector3(1.5f, 0, 0));
+        Level.Spawn<BigThumps>(new Vector3(1.5f, 0, 0));
+        Coin.At(Level.Player.transform.position + new Vector3(2.5f, 1, 0));
         Assert.True(bastard.CanSeePlayer());
         var wall = Object.FindObjectsOfType<BoxCollider>().First(c => c.name == "Wall" && Vector3.Distance(c.transform.position, Level.Player.transform.position) < 10).transform.position;
         bastard.transform.position = Level.Player.transform.position + (wall - Level.Player.transform.position) * 1.5f;
         Assert.False(bastard.CanSeePlayer());
+    }
+}
+
+public class EnemyPathTests {
+    [Fact]
+    public void AnEnemyReachesAPlayerStandingInARoomsCorner() {
+        Level.Start(3);
+        var player = Level.Player.transform;
+        var room = Level.Room("Start Room").collider.bounds;
+        player.position = new Vector3(room.min.x + 3, player.position.y, room.min.z + 3);
+        Engine.Step();
+        var bastard = Level.Spawn<Bastard>(new Vector3(6, 0, 6));
+        Level.Until(() => Vector3.Distance(bastard.transform.position, player.position) < 4, 600);
     }
 }

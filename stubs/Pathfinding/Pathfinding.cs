@@ -157,7 +157,8 @@ namespace Pathfinding {
             while (!done) yield return null;
         }
 
-        /// A* from the walkable node nearest start to the one nearest end; no way there is an error.
+        /// A* from the walkable node nearest start to the one nearest end among those reachable from it;
+        /// a graph with no walkable node is an error.
         internal void Search(GridGraph graph, Heuristic heuristic) {
             done = true;
             int from = graph.Nearest(start), to = graph.Nearest(end);
@@ -184,8 +185,8 @@ namespace Pathfinding {
                     open.Enqueue(m, c + Estimate(m));
                 }
             }
-            error = !closed.Contains(to);
-            if (error) return;
+            // Out of reach, the path ends at the reachable node nearest the target: the search has closed them all.
+            if (!closed.Contains(to)) to = closed.OrderBy(n => (graph.nodes[n].position - end).sqrMagnitude).First();
             for (int n = to; ; n = cameFrom[n]) {
                 vectorPath.Insert(0, graph.nodes[n].position);
                 if (n == from) break;

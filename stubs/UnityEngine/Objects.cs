@@ -175,6 +175,7 @@ namespace UnityEngine {
         public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
+        public T GetComponentInChildren<T>() => owner.GetComponentsInChildren<T>().FirstOrDefault();
     }
 
     public class Behaviour : Component {

@@ -86,16 +86,28 @@ namespace UnityEngine {
     public static class Physics {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public static bool queriesHitTriggers = true;
+        static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static bool Live(Component c) => !c.destroyed && c.gameObject.activeInHierarchy;
         internal static IEnumerable<Collider> Colliders() => Engine.colliders.Where(c => c.enabled && Live(c));
 
-        /// The solid colliders, with their boxes, that a box could meet on its way; none of its own object.
+        static IEnumerable<Collider> Queried() => Colliders().Where(c => queriesHitTriggers || !c.isTrigger);
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
+            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+        }
+
+        /// The solid colliders, with their boxes, that a box could meet on its way; none of its own
+        /// object, none on a layer that its own ignores.
         internal static List<(Collider, Bounds)> Solids(GameObject self, Bounds box, Vector3 motion) {
             var way = box;
             way.Encapsulate(new Bounds(box.center + motion, box.size + Vector3.one * 0.01f));
-            return Colliders().Where(c => !c.isTrigger && c.gameObject != self).Select(c => (c, c.bounds)).Where(s => s.Item2.Intersects(way)).ToList();
+            return Colliders().Where(c => !c.isTrigger && c.gameObject != self
+                && !ignoredLayers.Contains((Math.Min(self.layer, c.gameObject.layer), Math.Max(self.layer, c.gameObject.layer))))
+                .Select(c => (c, c.bounds)).Where(s => s.Item2.Intersects(way)).ToList();
         }
 
         /// How far a box may go along one axis before it meets a solid it does not already overlap.
@@ -121,7 +133,7 @@ namespace UnityEngine {
             var dir = direction.normalized;
             var way = new Bounds(origin, Vector3.zero);
             way.Encapsulate(new Bounds(origin + dir * Math.Min(maxDistance, 1e6f), Vector3.zero));
-            foreach (var c in Colliders()) {
+            foreach (var c in Queried()) {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var b = c.bounds;
                 if (!b.Intersects(way) || b.Contains(origin) || !RayBox(origin, dir, b, out float t, out var normal)) continue;
@@ -158,7 +170,7 @@ namespace UnityEngine {
             return true;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius) => Colliders().Where(c => {
+        public static Collider[] OverlapSphere(Vector3 position, float radius) => Queried().Where(c => {
             var b = c.bounds;
             var closest = new Vector3(Mathf.Clamp(position.x, b.min.x, b.max.x), Mathf.Clamp(position.y, b.min.y, b.max.y), Mathf.Clamp(position.z, b.min.z, b.max.z));
             return (closest - position).sqrMagnitude <= radius * radius;
