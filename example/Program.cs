@@ -33,7 +33,8 @@ public static class Program {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
         if (words[0] == "map") return Map();
-        if (!int.TryParse(words[0], out int frames)) return "unknown command: " + line;
+        if (!int.TryParse(words[0], out int frames) || words.Skip(1).Any(word => word.Split('=') is var pair && pair.Length == 2
+            && !float.TryParse(pair[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _))) return "unknown command: " + line;
         foreach (var axis in axes) Engine.SetAxis(axis, 0);
         foreach (var word in words.Skip(1)) {
             var pair = word.Split('=');

@@ -63,7 +63,8 @@ public static class Prefabs {
     }
 
     /// <summary>
-    /// Builds every asset, registers the Resources the scripts load and the "Forest" scene.
+    /// Builds every asset, registers the Resources the scripts load, the "Forest" scene and the
+    /// "titles" placeholder.
     /// </summary>
     public static void Register() {
         root = new GameObject("Prefabs").transform;
@@ -167,6 +168,11 @@ public static class Prefabs {
         focusZone.AddComponent<CameraFocusZone>().target = machine.transform;
 
         Engine.RegisterScene("Forest", Forest);
+        // The title screen's scene and art are not part of the scripts: a blank placeholder.
+        Engine.RegisterScene("titles", () => {
+            var titleCamera = new GameObject("Main Camera", typeof(Camera));
+            titleCamera.tag = "MainCamera";
+        });
         BuildLevel(portal, machine);
     }
 
@@ -193,9 +199,9 @@ public static class Prefabs {
         controller.XZAcceleration = 100;
         controller.XZDrag = 0.3f;
         controller.XZMaxSpeed = 6;
-        Make("Body", player.transform, Vector3.up).AddComponent<Renderer>();
+        var body = Make("Body", player.transform, Vector3.up).AddComponent<Renderer>();
         var flicker = player.AddComponent<FlickerController>();
-        flicker.mat = new Material { name = "Player" };
+        flicker.mat = body.sharedMaterial = new Material { name = "Player" };
         var actions = player.AddComponent<CharacterActionController>();
         actions.hand = Make("Hand", player.transform, new Vector3(0.4f, 1, 0.4f)).transform;
         actions.flicker = flicker;
@@ -218,9 +224,9 @@ public static class Prefabs {
         var healthBar = (hud = Make("HUD")).AddComponent<HealthBar>();
         healthBar.layout = hud.AddComponent<GridLayoutGroup>();
         healthBar.cans = new GameObject[0];
-        healthBar.fullCan = Child<Image>(hud, "Full Can").gameObject;
-        healthBar.halfCan = Child<Image>(hud, "Half Can").gameObject;
-        healthBar.emptyCan = Child<Image>(hud, "Empty Can").gameObject;
+        healthBar.fullCan = Make("Full Can", null, typeof(Image));
+        healthBar.halfCan = Make("Half Can", null, typeof(Image));
+        healthBar.emptyCan = Make("Empty Can", null, typeof(Image));
 
         var floor = Make("Floor");
         Box(floor, new Vector3(0, -0.5f, 0), new Vector3(2, 1, 2));

@@ -21,23 +21,26 @@ public class ComponentTests {
     public void FlickerAlternatesBrightnessOnlyWhileEnabled() {
         Level.Start(3);
         var flicker = Level.Player.GetComponent<FlickerController>();
+        var body = Level.Player.GetComponentsInChildren<Renderer>()[0];
         flicker.enable = true;
         Engine.Step();
-        float first = new HSBColor(flicker.mat.color).b;
+        float first = new HSBColor(body.sharedMaterial.color).b;
         Engine.Step();
-        Assert.Equal(1.8f, first + new HSBColor(flicker.mat.color).b, 4);
+        Assert.Equal(1.8f, first + new HSBColor(body.sharedMaterial.color).b, 4);
         flicker.enable = false;
         Engine.Step(2);
-        Assert.Equal(0.8f, new HSBColor(flicker.mat.color).b, 4);
+        Assert.Equal(0.8f, new HSBColor(body.sharedMaterial.color).b, 4);
     }
 
     [Fact]
     public void LuckyShlarmEmitsThenRemovesItself() {
         Level.Start(3);
+        // Its emitter takes floor(3 x the first value drawn): a seed whose first value gives 2.
+        Random.InitState(Enumerable.Range(0, 100).First(s => { Random.InitState(s); return Random.value >= 2 / 3f; }));
         LuckyShlarm.At(Vector3.zero);
         Engine.Step();
         var shlarm = Object.FindObjectsOfType<LuckyShlarm>().Last();
-        Assert.InRange(shlarm.emitters[0].particleCount, 0, 3);
+        Assert.Equal(2, shlarm.emitters[0].particleCount);
         Engine.Step(61);
         Assert.True(shlarm == null);
     }
@@ -45,8 +48,9 @@ public class ComponentTests {
     [Fact]
     public void RandomizedTilesTurnOnlyAboutTheirUpAxis() {
         Level.Start(3);
-        foreach (var floor in Object.FindObjectsOfType<BoxCollider>().Where(c => c.name == "Floor" && c.transform.parent != null))
-            Assert.Equal(0, floor.transform.eulerAngles.y % 90, 2);
+        var floors = Object.FindObjectsOfType<BoxCollider>().Where(c => c.name == "Floor" && c.transform.parent != null).ToArray();
+        foreach (var floor in floors) Assert.Equal(0, floor.transform.eulerAngles.y % 90, 2);
+        Assert.True(floors.Select(f => Mathf.RoundToInt(f.transform.eulerAngles.y)).Distinct().Count() > 1);
         var tile = new RandomizedTile { possibleGameObjects = new[] { Resources.Load<GameObject>("Coin") } };
         var turned = tile.GetObjectToRender(null, 0, 0).transform.eulerAngles;
         Assert.Equal(0, turned.x + turned.z, 3);

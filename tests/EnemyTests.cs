@@ -19,8 +19,8 @@ public class EnemyTests {
         Assert.True(first == null);
         Assert.Null(Object.FindObjectOfType<Coin>());
 
-        // The last enemy's roll comes first after its death starts: pick a seed whose first value drops.
-        int seed = Enumerable.Range(0, 100).First(s => { Random.InitState(s); return Random.value < 0.33f; });
+        // The hit sound draws first, then the last enemy's coin roll: pick a seed whose second value drops.
+        int seed = Enumerable.Range(0, 100).First(s => { Random.InitState(s); _ = Random.value; return Random.value < 0.33f; });
         Random.InitState(seed);
         last.Damage(10);
         Assert.Equal(0, last.room.activeEnemies);

@@ -1,9 +1,10 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlayerTests {
-    static string[] Cans() => Object.FindObjectOfType<HealthBar>().cans.Where(c => c != null).Select(c => c.name).ToArray();
+    static string[] Cans() => Object.FindObjectOfType<HealthBar>().GetComponentsInChildren<Image>().Select(c => c.name).ToArray();
 
     [Fact]
     public void AHitCostsOneHealthThenASecondOfFlickerAndZeroHealthEndsTheGame() {
@@ -21,6 +22,7 @@ public class PlayerTests {
         Level.Actions.TakeDamage(Vector3.zero);
         Engine.Step(2);
         Assert.Equal(new[] { "Full Can", "Full Can", "Empty Can" }, Cans());
+        CameraFX.Shake(1);
 
         for (int i = 0; i < 4; i++) {
             Engine.Step(61);
@@ -39,6 +41,13 @@ public class PlayerTests {
         Assert.False(Widescreen.Instance.engaged);
         Assert.Equal(6, PlayerStatsManager.Health);
         Assert.Null(Level.Player);
+        var console = System.Console.Out;
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        Engine.Step(10);
+        System.Console.SetOut(console);
+        Assert.NotNull(Camera.main);
+        Assert.DoesNotContain("Exception", output.ToString());
     }
 
     [Fact]

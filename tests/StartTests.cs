@@ -17,5 +17,6 @@ public class StartTests {
         Assert.Contains("#.......#", map);
         Assert.Contains('/', map);
         Assert.StartsWith("unknown command", Program.Execute("fly"));
+        Assert.StartsWith("unknown command", Program.Execute("10 Vertical=abc"));
     }
 }

@@ -36,15 +36,21 @@ namespace UnityEngine {
 
     public class Material : Object {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public Material() { }
+        public Material(Material source) { name = source.name; colors = new Dictionary<string, Color>(source.colors); }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetColor(string name, Color value) { colors[name] = value; }
     }
 
     public class Renderer : Behaviour {
+        public Material sharedMaterial;
         Material instance;
-        /// This renderer's own material.
-        public Material material { get => instance ?? (instance = new Material()); set => instance = value; }
+        /// This renderer's own copy of its shared material, made on first use; it becomes the shared one.
+        public Material material {
+            get => instance ?? (instance = sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial));
+            set => instance = sharedMaterial = value;
+        }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
