@@ -70,7 +70,7 @@ public class ThirdPersonCamera : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Must share the ThirdPersonCamera's GameObject. It registers in Start, so it misses focus events raised
+    /// Must share ThirdPersonCamera's GameObject. It registers in Start, so it misses focus events raised
     /// before then.
     /// </summary>
     public class Extension : MonoBehaviour {

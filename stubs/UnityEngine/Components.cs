@@ -47,10 +47,8 @@ namespace UnityEngine {
         public Material sharedMaterial;
         Material instance;
         /// This renderer's own copy of its shared material, made on first use; it becomes the shared one.
-        public Material material {
-            get => instance ?? (instance = sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial));
-            set => instance = sharedMaterial = value;
-        }
+        public Material material =>
+            instance ?? (instance = sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial));
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 

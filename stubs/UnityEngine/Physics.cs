@@ -95,9 +95,10 @@ namespace UnityEngine {
 
         static IEnumerable<Collider> Queried() => Colliders().Where(c => queriesHitTriggers || !c.isTrigger);
 
+        static (int, int) LayerPair(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+            if (ignore) ignoredLayers.Add(LayerPair(layer1, layer2)); else ignoredLayers.Remove(LayerPair(layer1, layer2));
         }
 
         /// The solid colliders, with their boxes, that a box could meet on its way; none of its own
@@ -106,7 +107,7 @@ namespace UnityEngine {
             var way = box;
             way.Encapsulate(new Bounds(box.center + motion, box.size + Vector3.one * 0.01f));
             return Colliders().Where(c => !c.isTrigger && c.gameObject != self
-                && !ignoredLayers.Contains((Math.Min(self.layer, c.gameObject.layer), Math.Max(self.layer, c.gameObject.layer))))
+                && !ignoredLayers.Contains(LayerPair(self.layer, c.gameObject.layer)))
                 .Select(c => (c, c.bounds)).Where(s => s.Item2.Intersects(way)).ToList();
         }
 
