@@ -51,6 +51,7 @@ public class BastardActionController : MonoBehaviour {
             }
             yield return null;
         }
+        enemy.damagePlayerOnContact = false;
         enemy.EnablePlayerCollisions();
     }
 }

@@ -41,7 +41,7 @@ public class BigThumpsAnimationController : MonoBehaviour {
     public void TakeDamage() {
         // Picks one of two hit states at random.
         string[] candidates = new string[2] { "Hit", "Hit too" };
-        animator.Play(candidates[Mathf.FloorToInt(Random.value * candidates.Length)]);
+        animator.Play(candidates[Random.Range(0, candidates.Length)]);
     }
 
     public void Update() {

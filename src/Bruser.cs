@@ -67,6 +67,6 @@ public class Bruser : Enemy {
         // restarts from the beginning.
         if (attacking) return;
         string[] candidates = new string[] {"Hit", "Hit2"};
-        animator.Play(candidates[Mathf.FloorToInt(Random.value * candidates.Length)], 0, 0);
+        animator.Play(candidates[Random.Range(0, candidates.Length)], 0, 0);
     }
 }

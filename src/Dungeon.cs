@@ -35,8 +35,7 @@ public class Dungeon : MonoBehaviour {
             rooms[i] = requiredRooms[i];
         }
         for (int i = requiredRooms.Length; i < numRoomsToSpawn; i++) {
-            // Random.value can return 1.0, so the index can equal optionalRooms.Length.
-            rooms[i] = optionalRooms[Mathf.FloorToInt(Random.value * optionalRooms.Length)];
+            rooms[i] = optionalRooms[Random.Range(0, optionalRooms.Length)];
         }
         return rooms;
     }
@@ -238,10 +237,10 @@ public class Dungeon : MonoBehaviour {
                 controller.doors.Add(go.GetComponent<Door>());
 
                 // Offset of the exit from the room centre as a fraction of room size on each axis;
-                // the larger component chooses the door's rotation.
-                float xval = (float)(exit.x * map[0].TileSize - controller.collider.center.x) / controller.collider.size.x;
-                float zval = (float)(exit.y * map[0].TileSize - controller.collider.center.z) / controller.collider.size.z;
-                go.transform.rotation = xval > zval ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
+                // the one larger in size chooses the door's rotation.
+                float xval = (float)(exit.x * map[0].TileSize - controller.collider.bounds.center.x) / controller.collider.size.x;
+                float zval = (float)(exit.y * map[0].TileSize - controller.collider.bounds.center.z) / controller.collider.size.z;
+                go.transform.rotation = Mathf.Abs(xval) > Mathf.Abs(zval) ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
 
 
             }

@@ -24,7 +24,7 @@ public class DungeonHallwayRenderer {
         // walks one tile at a time between keypoints.
         while (i < hallway.keypoints.Length - 1) {
             var currentWaypoint = dungeon.map[0].RoundToNearestTile(hallway.keypoints[i], true);
-            if (currentWaypoint != cursor) {
+            if (currentWaypoint[0] == cursor[0] && currentWaypoint[1] == cursor[1]) {
                 i++;
             }
 

@@ -32,6 +32,7 @@ public abstract class EnemyAI: MonoBehaviour {
 
         if(path.error) {
             Debug.LogError("error path.");
+            yield break;
         }
 
         foreach(var pos in path.vectorPath) {
@@ -61,10 +62,11 @@ public abstract class EnemyAI: MonoBehaviour {
 
         if(path.error) {
             Debug.LogError("error path.");
+            yield break;
         }
 
         // Only one waypoint is used, so each call moves one step: the first one past the node it
-        // stands on. The path must hold at least one point.
+        // stands on.
         var pos = path.vectorPath[Mathf.Min(1, path.vectorPath.Count - 1)];
         while((pos - transform.position).sqrMagnitude > 0.2f * 0.2f) {
             enemy.MoveTowards(pos);

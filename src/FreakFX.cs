@@ -87,7 +87,7 @@ public class FreakFX: MonoBehaviour {
 
     public IEnumerator doSlogan(string customSlogan = "", bool slow = false, System.Action callback = null) {
         // An empty custom slogan selects a random built-in one.
-        var slogan = string.IsNullOrEmpty(customSlogan) ? slogans[Mathf.FloorToInt(Random.value*slogans.Length)] : customSlogan;
+        var slogan = string.IsNullOrEmpty(customSlogan) ? slogans[Random.Range(0, slogans.Length)] : customSlogan;
         var words = slogan.Split(' ');
         for(int i = 0; i < words.Length; i++) {
             text.text = string.Empty;

@@ -33,7 +33,7 @@ public class Hypnotext : MonoBehaviour {
         source.loop = true; 
         source.Play();
 
-        var slogan = slogans[Mathf.FloorToInt(Random.value*slogans.Length)];
+        var slogan = slogans[Random.Range(0, slogans.Length)];
         var words = slogan.Split(' ');
         for(int i = 0; i < words.Length; i++) {
             text.text = string.Empty;

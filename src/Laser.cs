@@ -62,8 +62,8 @@ public class Laser : MonoBehaviour {
 					hit.collider.GetComponent<CharacterActionController>().TakeDamage(source.position);
 				}
 			} else {
-				system.transform.position = source.position + direction * 30;
-				lineRenderer.SetPosition(1, source.position + direction * 30);
+				system.transform.position = source.position + direction.normalized * 30;
+				lineRenderer.SetPosition(1, source.position + direction.normalized * 30);
 			}
 		}
 		
@@ -78,6 +78,7 @@ public class Laser : MonoBehaviour {
 		IEnumerator stop() {
 			system.Stop();
 			lineRenderer.enabled = false;
+			dangerous = false;
 			yield return new WaitForSeconds(0.2f);
 			Destroy(gameObject);
 		}

@@ -23,9 +23,9 @@ public class PlayerStatsManager : MonoBehaviour {
 		}
 		
 		public static void Restart() {
-			// Only the component is destroyed, so the next Instance access creates fresh stats
-			// with default values.
-			Destroy(_instance);
+			// The whole object goes, so the next Instance access creates fresh stats with default
+			// values and no empty object is left behind.
+			Destroy(_instance.gameObject);
 		}
 		
 		public static int HeartContainers {
@@ -43,9 +43,8 @@ public class PlayerStatsManager : MonoBehaviour {
 		}
 		
 		public void AddHealth(int health) {
-			if (this.health + health > heartContainers)  {
-				this.health += health;
-			}
+			// Two points per container, as the HealthBar shows them.
+			this.health = Mathf.Min(this.health + health, heartContainers * 2);
 		}
 		
 		public static void Damage() {

@@ -10,7 +10,7 @@ public class RandomizedTile : Tile
 
     public override GameObject GetObjectToRender(Tilemap mapToRenderTo , int x , int y)
     {
-        var objectToInstantiate = Instantiate(possibleGameObjects[Mathf.FloorToInt(possibleGameObjects.Length * UnityEngine.Random.value)]);
+        var objectToInstantiate = Instantiate(possibleGameObjects[UnityEngine.Random.Range(0, possibleGameObjects.Length)]);
         // Quantizing applies only when randomizing is also on. QuantizeRotation alone keeps the
         // prefab's rotation.
         if(QuantizeRotation && RandomizeRotation)
@@ -18,7 +18,7 @@ public class RandomizedTile : Tile
             int[] possibleRotations = new int[]{0,90,180,270};
             Vector3 currentRotations = objectToInstantiate.transform.eulerAngles;
             // Only the yaw is replaced, so the prefab's tilt on x and z is kept.
-            objectToInstantiate.transform.rotation = Quaternion.Euler(currentRotations.x,possibleRotations[Mathf.FloorToInt(UnityEngine.Random.value*4) ],currentRotations.z);
+            objectToInstantiate.transform.rotation = Quaternion.Euler(currentRotations.x,possibleRotations[UnityEngine.Random.Range(0, 4) ],currentRotations.z);
         }
         else if(RandomizeRotation)
         {

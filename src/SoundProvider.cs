@@ -7,6 +7,6 @@ public class SoundProvider : MonoBehaviour {
     /// Plays one of the clips, picked at random, as a one-shot.
     /// </summary>
     public void PlayIntoSource(AudioSource source) {
-        source.PlayOneShot(clips[Mathf.FloorToInt(Random.value * clips.Length)]);
+        source.PlayOneShot(clips[Random.Range(0, clips.Length)]);
     }
 }

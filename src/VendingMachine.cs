@@ -18,7 +18,7 @@ public class VendingMachine : MonoBehaviour {
         hasDispensed = true;
         LuckyShlarm.At(outOfOrderSign.GetComponent<Renderer>().bounds.center);
         outOfOrderSign.SetActive(true);
-        Instantiate(cans[Mathf.FloorToInt(Random.value *cans.Length)], canDispenseTarget.position, Quaternion.identity);
+        Instantiate(cans[Random.Range(0, cans.Length)], canDispenseTarget.position, Quaternion.identity);
     }
 
     public void Update() {

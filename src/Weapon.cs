@@ -82,6 +82,14 @@ public class Weapon : MonoBehaviour
         }
     }
 
+    private void OnTriggerExit(Collider col)
+    {
+        if(col.tag == "Player")
+        {
+            canBePickedUp = false;
+        }
+    }
+
     private void OnCollisionEnter(Collision col)
     {
         if(!onGround)

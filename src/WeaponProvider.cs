@@ -8,9 +8,8 @@ public class WeaponProvider : MonoBehaviour {
 
     public Weapon GetWeapon(Vector3 position)
     {
-        // Random.value can return 1, which would index one past the end; an empty weapons array
-        // always throws.
-        Weapon weapon = Instantiate(weapons[Mathf.FloorToInt(UnityEngine.Random.value*weapons.Length)].gameObject, position, Quaternion.identity).GetComponent<Weapon>();
+        // An empty weapons array always throws.
+        Weapon weapon = Instantiate(weapons[UnityEngine.Random.Range(0, weapons.Length)].gameObject, position, Quaternion.identity).GetComponent<Weapon>();
         return weapon;
     }
 

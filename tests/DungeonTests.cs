@@ -35,6 +35,9 @@ public class DungeonTests {
             Assert.IsType<DungeonDoorTile>(map.GetTile(Tile(door.transform.position, 0), Tile(door.transform.position, 2)));
             Assert.False(door.blocker.enabled);
             Assert.Contains(door.controller.doors, d => d == door);
+            // A door on a room's east or west wall keeps its rotation; one on the north or south turns.
+            var offset = door.transform.position - door.controller.collider.bounds.center;
+            Assert.Equal(Mathf.Abs(offset.x) > Mathf.Abs(offset.z) ? Quaternion.identity : Quaternion.Euler(0, 90, 0), door.transform.rotation);
         }
         Assert.Equal(4 * rooms.Length - doors.Length, rooms.Sum(r => r.AvailableExits.Count));
         foreach (var exit in rooms.SelectMany(r => r.AvailableExits)) Assert.Same(Level.Dungeon.hallwayTheme.WallTile, map.GetTile(exit.x, exit.y));
@@ -62,6 +65,24 @@ public class DungeonTests {
         Level.Start(2);
         var second = Object.FindObjectsOfType<DungeonRoomController>().Select(r => r.Midpoint).ToList();
         Assert.NotEqual(first, second);
+    }
+
+    [Fact]
+    public void AHallwayIsDugTileByTileBetweenKeypointsThatLieApart() {
+        var dungeon = new GameObject("Dungeon").AddComponent<Dungeon>();
+        dungeon.enabled = false;
+        var map = new Tilemap(10, 10, 0, 0);
+        dungeon.map = new List<Tilemap> { map };
+        var theme = dungeon.gameObject.AddComponent<DungeonHallwayTheme>();
+        theme.FloorTile = new Tile();
+        theme.WallTile = new Tile();
+        var door = new DungeonDoorTile();
+        map.PutTile(door, 1, 1, false);
+        var keypoints = new[] { new Vector3(2, 0, 2), new Vector3(8, 0, 6), new Vector3(8, 0, 8) };
+        new DungeonHallwayRenderer(dungeon, theme).RenderHallways(new[] { new Hallway(keypoints) });
+        Assert.Same(door, map.GetTile(1, 1));
+        foreach (var (x, y) in new[] { (2, 1), (3, 1), (4, 1), (4, 2), (4, 3) }) Assert.Same(theme.FloorTile, map.GetTile(x, y));
+        Assert.Same(theme.WallTile, map.GetTile(3, 2));
     }
 
     [Fact]

@@ -52,6 +52,15 @@ public class PickupTests {
         weapon.heldBy = null;
         Engine.Step(60);
         Assert.True(weapon.canBePickedUp);
+        // Walked past and left behind, it stays where it lies.
+        player.position += new Vector3(3, 0, 0);
+        Engine.Step(3);
+        player.position -= new Vector3(6, 0, 0);
+        Engine.Step(3);
+        Level.Press("Use");
+        Assert.Null(weapon.heldBy);
+        player.position += new Vector3(5.5f, 0, 0);
+        Engine.Step(3);
         Level.Press("Use");
         Assert.Same(Level.Actions.hand, weapon.heldBy);
 

@@ -51,6 +51,16 @@ public class PlayerTests {
     }
 
     [Fact]
+    public void HealingFillsUpToTwoPointsPerContainer() {
+        Engine.Reset();
+        PlayerStatsManager.Instance.health = 1;
+        PlayerStatsManager.Instance.AddHealth(2);
+        Assert.Equal(3, PlayerStatsManager.Health);
+        PlayerStatsManager.Instance.AddHealth(4);
+        Assert.Equal(6, PlayerStatsManager.Health);
+    }
+
+    [Fact]
     public void TheAttackHurtsAndKnocksBackTargetableEnemiesInReachOnly() {
         Level.Start(3);
         var player = Level.Player.transform;
