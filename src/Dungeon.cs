@@ -234,12 +234,12 @@ public class Dungeon : MonoBehaviour {
 
                 var door = go.GetComponent<Door>();
                 door.controller = controller;
-                controller.doors.Add(go.GetComponent<Door>());
+                controller.doors.Add(door);
 
                 // Offset of the exit from the room centre as a fraction of room size on each axis;
                 // the one larger in size chooses the door's rotation.
-                float xval = (float)(exit.x * map[0].TileSize - controller.collider.bounds.center.x) / controller.collider.size.x;
-                float zval = (float)(exit.y * map[0].TileSize - controller.collider.bounds.center.z) / controller.collider.size.z;
+                float xval = (exit.x * map[0].TileSize - controller.collider.bounds.center.x) / controller.collider.size.x;
+                float zval = (exit.y * map[0].TileSize - controller.collider.bounds.center.z) / controller.collider.size.z;
                 go.transform.rotation = Mathf.Abs(xval) > Mathf.Abs(zval) ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
 
 

@@ -11,8 +11,6 @@ public class DungeonDoorTile : DungeonTile {
     }
 
     public override GameObject GetObjectToRender(Tilemap mapToRenderTo, int x, int y) {
-        var res = base.GetObjectToRender(mapToRenderTo, x, y);
-
-        return res;
+        return base.GetObjectToRender(mapToRenderTo, x, y);
     }
 }

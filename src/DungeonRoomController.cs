@@ -99,7 +99,7 @@ public class DungeonRoomController : MonoBehaviour {
         while (enemiesToSpawn.Count > 0) {
             //wait until we have fewer than max enemies active.
             yield return new WaitUntil(() => activeEnemies < maxNumberOfActiveEnemies);
-            var go = Instantiate(enemiesToSpawn.Dequeue().gameObject, spawns[spawnIndex], Quaternion.identity) as GameObject;
+            var go = Instantiate(enemiesToSpawn.Dequeue().gameObject, spawns[spawnIndex], Quaternion.identity);
 
             go.GetComponent<Enemy>().room = this;
             activeEnemies++;

@@ -31,7 +31,7 @@ public class DungeonRoomRenderer
                     masterLayer.PutTile(tile, x + xOffset, y + yOffset, false);
                     if (tile.GetType().IsCastableTo(typeof(DungeonTile)))
                     {
-                        DungeonTile dungeonTile = (DungeonTile)(object)tile;
+                        DungeonTile dungeonTile = (DungeonTile)tile;
                         // This must be set before OnCopyToMasterTilemap, because subclasses such
                         // as DungeonSpawnTile read RoomController there.
                         dungeonTile.RoomController = roomController;

@@ -48,7 +48,6 @@ public class FreakFX: MonoBehaviour {
         source.Play();
     }
 
-    static System.Action ds;
     public static void Display(string customSlog) {
         // Display stops running slogans and pins hard at 1 with decay off. The overlay stays full
         // until StartDecay is called.

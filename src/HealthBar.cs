@@ -33,9 +33,6 @@ public class HealthBar : MonoBehaviour {
         // At zero or below, no cans are shown, not even empty ones.
         if(displayedHealth <= 0) return;
 
-        var full = Mathf.FloorToInt(displayedHealth/2);
-        var hasHalf = (displayedHealth % 2 == 1);
-
         var newCans = new GameObject[PlayerStatsManager.HeartContainers];
         int health = displayedHealth;
 

@@ -9,7 +9,7 @@ public class PlayerManager : MonoBehaviour {
 		/// </summary>
 		public static void EnsureManagerCreated() {
 				if (manager == null) {
-					manager = (Instantiate(Resources.Load<GameObject>("Input Manager")) as GameObject).GetComponent<Rewired.InputManager>();
+					manager = Instantiate(Resources.Load<GameObject>("Input Manager")).GetComponent<Rewired.InputManager>();
 				}
 		}
 		

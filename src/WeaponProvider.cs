@@ -9,8 +9,7 @@ public class WeaponProvider : MonoBehaviour {
     public Weapon GetWeapon(Vector3 position)
     {
         // An empty weapons array always throws.
-        Weapon weapon = Instantiate(weapons[UnityEngine.Random.Range(0, weapons.Length)].gameObject, position, Quaternion.identity).GetComponent<Weapon>();
-        return weapon;
+        return Instantiate(weapons[UnityEngine.Random.Range(0, weapons.Length)].gameObject, position, Quaternion.identity).GetComponent<Weapon>();
     }
 
     public static WeaponProvider Instance
