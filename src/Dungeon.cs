@@ -101,7 +101,7 @@ public class Dungeon : MonoBehaviour {
 
         // The coarse hallway graph must be scanned before updatePathfindingGrid writes into its
         // nodes, and exits are made walkable only after that so door tiles are not blocked by it.
-        solveHalwayPathfindingGrid();
+        solveHallwayPathfindingGrid();
         updatePathfindingGrid();
 
         var controllerArray = solveConnections(controllers.ToArray());
@@ -127,7 +127,7 @@ public class Dungeon : MonoBehaviour {
         PlayerStatsManager.Frozen = false;
     }
 
-    void solveHalwayPathfindingGrid() {
+    void solveHallwayPathfindingGrid() {
         var data = AstarPath.active.astarData;
         graph = data.AddGraph(typeof(GridGraph)) as GridGraph;
         graph.nodeSize = map[0].TileSize;

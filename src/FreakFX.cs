@@ -48,13 +48,13 @@ public class FreakFX: MonoBehaviour {
         source.Play();
     }
 
-    public static void Display(string customSlog) {
+    public static void Display(string customSlogan) {
         // Display stops running slogans and pins hard at 1 with decay off. The overlay stays full
         // until StartDecay is called.
         Instance.StopAllCoroutines();
         Instance.hard = 1;
         Instance.dontDecay = true;
-        Instance.StartCoroutine(Instance.doSlogan(customSlog, true, () => { Instance.dontDecay = true; }));
+        Instance.StartCoroutine(Instance.doSlogan(customSlogan, true, () => { Instance.dontDecay = true; }));
     }
 
     public void StartDecay() {

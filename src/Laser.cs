@@ -23,14 +23,14 @@ public class Laser : MonoBehaviour {
 	
 		// Use this for initialization
 		void Start () {
-			StartCoroutine(woob());
+			StartCoroutine(chargeAndFire());
 		}
 	
 		/// <summary>
 		/// Charge phase: for one second the beam is thin and harmless, then it widens, starts
 		/// looping audio and can hurt the player.
 		/// </summary>
-		IEnumerator woob() {
+		IEnumerator chargeAndFire() {
 			audio.PlayOneShot(charge);
 			lineRenderer.SetWidth(0.03f, 0.03f);
 			system.Stop();

@@ -42,9 +42,9 @@ public class PlayerStatsManager : MonoBehaviour {
 			get { return Instance.health; }
 		}
 		
-		public void AddHealth(int health) {
+		public void AddHealth(int amount) {
 			// Two points per container, as the HealthBar shows them.
-			this.health = Mathf.Min(this.health + health, heartContainers * 2);
+			health = Mathf.Min(health + amount, heartContainers * 2);
 		}
 		
 		public static void Damage() {
