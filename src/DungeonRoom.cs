@@ -14,10 +14,10 @@ public class DungeonRoom : MonoBehaviour {
     private int _sizeY = 10;
 
     /// <summary>
-    /// Fixed at 2; DungeonRoomController relies on the same factor of 2 when converting exits to
-    /// world space.
+    /// Fixed at LevelConstants.TILE_SIZE, the factor DungeonRoomController also uses when
+    /// converting exits to world space.
     /// </summary>
-    public int TileSize { get { return 2; } }
+    public int TileSize { get { return LevelConstants.TILE_SIZE; } }
 
     public int SizeX {
         get {

@@ -74,14 +74,14 @@ public class DungeonRoomController : MonoBehaviour {
     }
 
     public Vector3 FindClosestExitTo(Vector3 position) {
-        // Tile coordinates are scaled by 2 to world units, matching TileSize.
-        AvailableExits.Sort((x, y) => Vector3.Distance(new Vector3(x.x, 0, x.y) * 2, position).CompareTo(Vector3.Distance(new Vector3(y.x, 0, y.y) * 2, position)));
+        // Tile coordinates are scaled by TILE_SIZE to world units.
+        AvailableExits.Sort((x, y) => Vector3.Distance(new Vector3(x.x, 0, x.y) * LevelConstants.TILE_SIZE, position).CompareTo(Vector3.Distance(new Vector3(y.x, 0, y.y) * LevelConstants.TILE_SIZE, position)));
         // With no available exit left it falls back to Exits[0], which throws if the room has no
         // exits.
         Exit exit = AvailableExits.Count > 0 ? AvailableExits[0] : Exits[0];
         // Taking the exit out means each hallway end claims its own exit.
         AvailableExits.Remove(exit);
-        return new Vector3(exit.x * 2, 0, exit.y * 2);
+        return new Vector3(exit.x * LevelConstants.TILE_SIZE, 0, exit.y * LevelConstants.TILE_SIZE);
     }
 
     public IEnumerator enemyLoop() {

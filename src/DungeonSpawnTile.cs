@@ -10,6 +10,6 @@ public class DungeonSpawnTile : DungeonTile
     {
         base.OnCopyToMasterTilemap(x, y);
         // Tile (3,5) becomes world (6,0,10): tile y maps to world Z.
-        RoomController.spawns.Add(new Vector3(x * 2, 0, y * 2));
+        RoomController.spawns.Add(new Vector3(x * LevelConstants.TILE_SIZE, 0, y * LevelConstants.TILE_SIZE));
     }
 }

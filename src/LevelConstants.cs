@@ -3,7 +3,7 @@ using UnityEngine;
 public class LevelConstants
 {
     /// <summary>
-    /// World units per tile; DungeonSpawnTile uses the same factor 2 as a literal.
+    /// World units per tile.
     /// </summary>
     public const int TILE_SIZE = 2;
     public LevelConstants()
